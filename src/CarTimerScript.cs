@@ -75,7 +75,6 @@ public class CarTimerScript : MonoBehaviour
 			
 			if (GameConstant.counter == Total) {
 				isTimeOver = true;
-				gameComplete ();
 			} else {
 				this.enabled = false;
 			}
