@@ -97,15 +97,15 @@ public class BusSelectionScriptNew : MonoBehaviour
 
 	private void Update ()
 	{
-		// The arrows are hidden at the ends of the range. The click handlers still wrap from 1 to
-		// 4 and from 4 to 1.
-		if (currentBus == 1) {
+		// The arrows are hidden at the ends of the range and while the buy or not-enough-cash
+		// dialog is open. The click handlers still wrap from 1 to 4 and from 4 to 1.
+		if (currentBus == 1 || BuyDialog.activeSelf || NotEnoughCashDialog.activeSelf) {
 			leftButton.SetActive (false);
 		} else {
 			leftButton.SetActive (true);
 		}
 
-		if (currentBus == 4) {
+		if (currentBus == 4 || BuyDialog.activeSelf || NotEnoughCashDialog.activeSelf) {
 			rightButton.SetActive (false);
 		} else {
 			rightButton.SetActive (true);

@@ -207,6 +207,8 @@ namespace UnityEngine
 
 		internal override bool destroyed => dead;
 
+		public bool activeSelf => active;
+
 		internal bool activeInHierarchy => !dead && active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
 		public void SetActive (bool value)

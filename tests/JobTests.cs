@@ -115,6 +115,7 @@ public class JobTests
 		Assert.False (Shown ("BuyDialog"));
 		Then ("click BuyButtonClicked");
 		Assert.True (Shown ("BuyDialog"));
+		Assert.False (Shown ("leftButton") || Shown ("rightButton"));
 		Then ("click YesButtonClickedBuyDialog", "click LeftButtonClicked", "click RightButtonClicked");
 		Assert.Equal (1, PlayerPrefs.GetInt ("Bus2Status"));
 		Assert.Equal (0, PlayerPrefs.GetInt ("UserCash"));
@@ -127,7 +128,7 @@ public class JobTests
 	{
 		Play ("click PlayButtonClicked", "click RightButtonClicked", "click SelectButtonClicked");
 		Assert.True (Shown ("NotEnoughCashDialog"));
-		Assert.False (Shown ("BuyDialog"));
+		Assert.False (Shown ("BuyDialog") || Shown ("leftButton") || Shown ("rightButton"));
 		Then ("click OkButtonNotEnoughCash");
 		Assert.False (Shown ("NotEnoughCashDialog"));
 		Assert.True (Shown ("Buy") && Shown ("locked") && Shown ("leftButton"));
