@@ -31,7 +31,7 @@ public class GamePlayScript : MonoBehaviour
 		private void Awake ()
 		{
 			
-				GameObject environment = Instantiate (Resources.Load ("Env", typeof(GameObject)))as GameObject;
+				Instantiate (Resources.Load ("Env", typeof(GameObject)));
 		}
 
 
@@ -53,13 +53,13 @@ public class GamePlayScript : MonoBehaviour
 				deactiveAllTimeParentChild ();
 				// Activates targetParent's first child. It must have at least one child, because
 				// the AI targets its child at index count, which is 0 here.
-				targetParent.transform.GetChild (0).gameObject.transform.GetChild (count).gameObject.transform.parent.gameObject.SetActive (true);
+				targetParent.transform.GetChild (0).GetChild (count).parent.gameObject.SetActive (true);
 				arr = FindObjectsOfType<FollowAI> ();
 				timetext.text = totalTime + string.Empty;
 				
 				foreach (FollowAI obj in arr) {
 						
-						obj.target = targetParent.transform.GetChild (0).gameObject.transform.GetChild (count);
+						obj.target = targetParent.transform.GetChild (0).GetChild (count);
 				}
 				currentTime = totalTime;
 		}
@@ -98,7 +98,7 @@ public class GamePlayScript : MonoBehaviour
 				targetParent.transform.GetChild (count).gameObject.SetActive (true);
 				if (count <= targetParent.transform.childCount - 1) {
 						foreach (FollowAI obj in arr) {
-								obj.target = targetParent.transform.GetChild (count).gameObject.transform.GetChild (0);
+								obj.target = targetParent.transform.GetChild (count).GetChild (0);
 						}
 						
 				}
@@ -118,7 +118,7 @@ public class GamePlayScript : MonoBehaviour
 		public void ShowGameComplete ()
 		{
 		
-				(GameObject.Find ("CompleteImage").GetComponent<Image> ()).enabled = true;
+				GameObject.Find ("CompleteImage").GetComponent<Image> ().enabled = true;
 				GameObject.Find ("LevelCompleteSound").GetComponent<AudioSource> ().Play ();
 				GameObject.Find ("gp").GetComponent<AudioSource> ().Stop ();
 				int unlockLeveValue = PlayerPrefs.GetInt ("totalLevels", 1);
@@ -171,7 +171,7 @@ public class GamePlayScript : MonoBehaviour
 		{
 			
 				FindObjectOfType<GoogleMobileAdsDemoScript> ().ShowInterstitial ();
-				(GameObject.Find ("CompleteImage").GetComponent<Image> ()).enabled = false;
+				GameObject.Find ("CompleteImage").GetComponent<Image> ().enabled = false;
 				Invoke ("GameComplete_Dialouge", 0.7f);
 		}
 		
@@ -218,7 +218,7 @@ public class GamePlayScript : MonoBehaviour
 
 		public void ShowGameOver ()
 		{  
-		(GameObject.Find ("FailImage").GetComponent<Image> ()).enabled = true;
+		GameObject.Find ("FailImage").GetComponent<Image> ().enabled = true;
 				GameObject.Find ("LevelCompleteSound").GetComponent<AudioSource> ().Play ();
 				GameObject.Find ("gp").GetComponent<AudioSource> ().Stop ();
 				isGameComplete = true;
@@ -236,7 +236,7 @@ public class GamePlayScript : MonoBehaviour
 		private void ShowAdGameOver ()
 		{
 				FindObjectOfType<GoogleMobileAdsDemoScript> ().ShowInterstitial ();
-				(GameObject.Find ("FailImage").GetComponent<Image> ()).enabled = false;
+				GameObject.Find ("FailImage").GetComponent<Image> ().enabled = false;
 				Invoke ("GameOVER_Dialouge", 0.7f);
 				
 		}

@@ -32,7 +32,7 @@ public class LevelSelectionScript : MonoBehaviour
 				PlayerPrefs.SetInt ("CurrentLevel", level + 1);
 				currentLevel = level + 1;
 				Invoke ("LoadAd", 0.8f);
-				(GameObject.Find ("Loading").GetComponent<Image> ()).enabled = true;
+				GameObject.Find ("Loading").GetComponent<Image> ().enabled = true;
 		}
 
 		public void BackButtonClicked ()
