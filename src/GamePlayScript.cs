@@ -13,7 +13,7 @@ public class GamePlayScript : MonoBehaviour
 		 public static int count ;
 		 public static int healthCount;
 		public GameObject timebar;
-		private FollowAI[] arr;
+		private FollowAI[] followAIs;
 
 		public float totalTime;
 		private float currentTime;
@@ -50,14 +50,14 @@ public class GamePlayScript : MonoBehaviour
 				GameCompleteDialog.SetActive (false);
 				GameFailDialog.SetActive (false);
 				pauseDialogue.SetActive (false);
-				deactiveAllTimeParentChild ();
+				deactivateAllTargetParentChildren ();
 				// Activates targetParent's first child. It must have at least one child, because
 				// the AI targets its child at index count, which is 0 here.
 				targetParent.transform.GetChild (0).GetChild (count).parent.gameObject.SetActive (true);
-				arr = FindObjectsOfType<FollowAI> ();
+				followAIs = FindObjectsOfType<FollowAI> ();
 				timetext.text = totalTime + string.Empty;
 				
-				foreach (FollowAI obj in arr) {
+				foreach (FollowAI obj in followAIs) {
 						
 						obj.target = targetParent.transform.GetChild (0).GetChild (count);
 				}
@@ -79,7 +79,7 @@ public class GamePlayScript : MonoBehaviour
 				}
 		}
 		
-		private void deactiveAllTimeParentChild ()
+		private void deactivateAllTargetParentChildren ()
 		{
 				for (int i=0; i<targetParent.transform.childCount; i++) {
 						targetParent.transform.GetChild (i).gameObject.SetActive (false);
@@ -97,7 +97,7 @@ public class GamePlayScript : MonoBehaviour
 				}
 				targetParent.transform.GetChild (count).gameObject.SetActive (true);
 				if (count <= targetParent.transform.childCount - 1) {
-						foreach (FollowAI obj in arr) {
+						foreach (FollowAI obj in followAIs) {
 								obj.target = targetParent.transform.GetChild (count).GetChild (0);
 						}
 						
@@ -121,13 +121,13 @@ public class GamePlayScript : MonoBehaviour
 				GameObject.Find ("CompleteImage").GetComponent<Image> ().enabled = true;
 				GameObject.Find ("LevelCompleteSound").GetComponent<AudioSource> ().Play ();
 				GameObject.Find ("gp").GetComponent<AudioSource> ().Stop ();
-				int unlockLeveValue = PlayerPrefs.GetInt ("totalLevels", 1);
+				int unlockLevelValue = PlayerPrefs.GetInt ("totalLevels", 1);
 				int levelNumber = PlayerPrefs.GetInt ("CurrentLevel", 1);
 				// Unlocks only when the highest unlocked level is finished. Replaying level 2 with
 				// totalLevels 3 leaves it at 3.
-				if (levelNumber == unlockLeveValue) {
-						unlockLeveValue++;
-						PlayerPrefs.SetInt ("totalLevels", unlockLeveValue);
+				if (levelNumber == unlockLevelValue) {
+						unlockLevelValue++;
+						PlayerPrefs.SetInt ("totalLevels", unlockLevelValue);
 				}		
 				
 				isGameComplete = true;
