@@ -8,10 +8,10 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// One test for each job of the game, played through the host as a player types it. The engine's
-/// state is static, so the tests of this one class run one after another.
+/// One test for each thing a player can do, played through the host as a player types it. The
+/// engine's state is static, so the tests of this one class run one after another.
 /// </summary>
-public class JobTests
+public class GameTests
 {
 	static readonly string[] ToLevel1 = { "click PlayButtonClicked", "click SelectButtonClicked", "click LevelButtonClicked 0", "wait 2" };
 	static readonly string[] Win = { "click OkButtonClicked", "wait 10", "touch Vehicle1 TimeBonus", "wait 20" };
